@@ -1,0 +1,15 @@
+using System;
+using System.Xml.Serialization;
+using System.CodeDom.Compiler;
+
+namespace Torritix.DordeTor.Client.IDiagXmlSchemaDefinition.Generated
+{
+    [Serializable()]
+    [GeneratedCode("xsd", "4.0.30319.17929")]
+    public enum StatusForActionItemType
+    {
+        HelpfulHint,
+        Recommended,
+        Critical,
+    }
+}
