@@ -31,8 +31,8 @@ namespace Torritix.DordeTor.Client.DiagsHelper
             {
                 var fileContent = Read(diagsFile);
 
-                // A missing or unreadable file counts as aborted. Only the first DiagInfo is
-                // checked for a null TestRun here.
+                // A missing or unreadable file, or a first DiagInfo with no TestRun, counts as
+                // aborted; a later DiagInfo with no TestRun is skipped below.
                 if (fileContent == null || fileContent.DiagInfo == null || fileContent.DiagInfo[0].TestRun == null)
                 {
                     return true;
@@ -40,7 +40,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
 
                 // A run counts as aborted if any of its results reads "USER ABORTED", in any
                 // letter case.
-                var abortedTestRuns = fileContent.DiagInfo
+                var abortedTestRuns = fileContent.DiagInfo.Where(diaginfo => diaginfo.TestRun != null)
                     .SelectMany(diaginfo => diaginfo.TestRun, (diaginfo, testRunType) => new { diaginfo, testRunType })
                     .Where(d => d.testRunType.Items != null)
                     .Select(d => new { d.testRunType, testResultTypes = d.testRunType.Items.OfType<TestResultType>() })

@@ -227,7 +227,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
         {
             return diagCategories
                 .Where(x => x.Devices != null && x.Devices.Any(d => d.DeviceID != null && d.DeviceID.ToLower().Equals(devices.DeviceID.ToLower()) && d.Scripts != null && d.Scripts.Count > 0))
-                .OrderByDescending(x => x.Devices[0].Scripts.Count)
+                .OrderByDescending(x => x.Devices.Where(d => d.DeviceID != null && d.DeviceID.ToLower().Equals(devices.DeviceID.ToLower()) && d.Scripts != null).Max(d => d.Scripts.Count))
                 .FirstOrDefault()?.CategoryID != category.CategoryID;
         }
 
@@ -582,9 +582,8 @@ namespace Torritix.DordeTor.Client.DiagsHelper
 
                     if (category != null && category.Any())
                     {
-                        // Scripts come from the first device of the first matching category. That
-                        // may be a different device from deviceID when the category lists several.
-                        List<Script> scripts = category.SelectMany(itm => itm.Devices)?.FirstOrDefault()?.Scripts;
+                        // Scripts come from this device's entry in the first matching category.
+                        List<Script> scripts = category.SelectMany(itm => itm.Devices)?.FirstOrDefault(d => d?.DeviceID != null && d.DeviceID.Equals(deviceID, StringComparison.CurrentCultureIgnoreCase))?.Scripts;
 
                         hardwareDiagResultsDetails.CatagoryId = category?.FirstOrDefault()?.CategoryID;
                         hardwareDiagResultsDetails.Category = category?.FirstOrDefault()?.Category;

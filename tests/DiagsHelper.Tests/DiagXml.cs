@@ -14,12 +14,13 @@ namespace Torritix.DordeTor.Client.DiagsHelper.Tests
         /// <summary>
         /// A run on device 3 with the given device type, capability and result.
         /// </summary>
-        public static string TestRun(string result, string deviceType = "HardDrive", string capability = "SATA") =>
+        public static string TestRun(string result, string deviceType = "HardDrive", string capability = "SATA",
+            string errorCodes = "<CustomerErrorCode>7001-1767323045</CustomerErrorCode>") =>
             "<TestRun><Device index=\"3\"><Description>Disk 0</Description>" +
             $"<DeviceType>{deviceType}</DeviceType><Capability>{capability}</Capability></Device>" +
             "<Test><GUID>2000-0141_7</GUID></Test><Start><Time>2026-01-02T03:04:05Z</Time></Start>" +
             $"<TestResult><EnglishResult>{result}</EnglishResult></TestResult>" +
-            "<CustomerErrorCode>7001-1767323045</CustomerErrorCode></TestRun>";
+            errorCodes + "</TestRun>";
 
         public static string Log(params string[] diagInfos) =>
             "<DiagLog><DiagInfo>" + string.Join("</DiagInfo><DiagInfo>", diagInfos) + "</DiagInfo></DiagLog>";

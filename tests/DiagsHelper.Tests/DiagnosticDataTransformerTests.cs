@@ -22,5 +22,24 @@ namespace Torritix.DordeTor.Client.DiagsHelper.Tests
             Assert.Equal("Disk 0", alert.AlertMessage);
             Assert.Equal(1767323045, alert.AlertTimeStamp);
         }
+
+        [Theory]
+        [InlineData("<DiagInfo>{0}</DiagInfo>", true)]
+        [InlineData("<DiagInfo>{1}</DiagInfo>", false)]
+        [InlineData("<DiagInfo>{1}</DiagInfo><DiagInfo></DiagInfo><DiagInfo>{0}</DiagInfo>", true)]
+        [InlineData("<DiagInfo></DiagInfo><DiagInfo>{1}</DiagInfo>", true)]
+        [InlineData("", true)]
+        public void IsDiagsAbortedLooksForAUserAbortInEveryRun(string diagInfos, bool aborted)
+        {
+            string diags = DiagXml.Write("<DiagLog>" + string.Format(diagInfos, DiagXml.TestRun("User Aborted"), DiagXml.TestRun("FAIL")) + "</DiagLog>");
+
+            Assert.Equal(aborted, Transformer.IsDiagsAborted(diags));
+        }
+
+        [Fact]
+        public void IsDiagsAbortedTakesAnUnreadableFileAsAborted()
+        {
+            Assert.True(Transformer.IsDiagsAborted(DiagXml.Write("not xml")));
+        }
     }
 }
