@@ -37,6 +37,34 @@ namespace Torritix.DordeTor.Client.DiagsHelper.Tests
         }
 
         [Fact]
+        public void GetAlertsTakesTheEppidFromANestedPropertyWhenTheTopOneIsEmpty()
+        {
+            string sysInfo = "<DiagLog><SysInfo><Device index=\"0\"><Device index=\"3\"><Property name=\"EPPID\"><Value></Value>" +
+                "<Property name=\"PrimaryEPPID\"><Value>CN0NESTED</Value></Property></Property></Device></Device></SysInfo></DiagLog>";
+
+            AlertDetails alert = Assert.Single(Transformer.GetAlerts(DiagXml.Write(DiagXml.Log(DiagXml.TestRun("FAIL"))), DiagXml.Write(sysInfo)));
+
+            Assert.Equal("CN0NESTED", alert.EPpid);
+        }
+
+        [Theory]
+        [InlineData("HardDrive", "USBMassStorage", "7001-1", "", "", "HardDrive")]
+        [InlineData("HardDrive", "RemovableStorage", "7001-1", "", "", "HardDrive")]
+        [InlineData("DVD-RW", "USBMassStorage", "7001-1", "2000-0141", "7001", "OpticalDrive")]
+        [InlineData("CD-ROM", "ODD", "7001-1", "2000-0141", "7001", "OpticalDrive")]
+        [InlineData("Memory", "ECC", "5100-1</CustomerErrorCode><CustomerErrorCode>5200-2", "2000-0141", "5100", "Memory")]
+        [InlineData("Memory", "ECC", "</CustomerErrorCode><CustomerErrorCode>5200-2", "2000-0141", "", "Memory")]
+        public void GetAlertsNamesTheCommodityAndKeepsIdsOnlyForDispatchableFailures(string deviceType, string capability, string errorCodes,
+            string trapId, string eventId, string commodity)
+        {
+            string run = DiagXml.TestRun("FAIL", deviceType, capability, "<CustomerErrorCode>" + errorCodes + "</CustomerErrorCode>");
+
+            AlertDetails alert = Assert.Single(Transformer.GetAlerts(DiagXml.Write(DiagXml.Log(run)), DiagXml.Write(DiagXml.SysInfo)));
+
+            Assert.Equal((trapId, eventId, commodity), (alert.TrapId, alert.EventId, alert.Commodity));
+        }
+
+        [Fact]
         public void IsDiagsAbortedTakesAnUnreadableFileAsAborted()
         {
             Assert.True(Transformer.IsDiagsAborted(DiagXml.Write("not xml")));
