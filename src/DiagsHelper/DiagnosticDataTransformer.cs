@@ -136,7 +136,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
 
                     foreach (var nestedProerty in propertyType.Property.Where(nestedProerty =>
                             !string.IsNullOrEmpty(nestedProerty.name) && nestedProerty.name.Contains("EPPID", StringComparison.CurrentCultureIgnoreCase) &&
-                            !string.IsNullOrEmpty(nestedProerty.Value[0])))
+                            !string.IsNullOrEmpty(nestedProerty.Value?.FirstOrDefault())))
                     {
                         GetePpidInternal(ref ePpid, devicesTypes, nestedProerty);
                     }
@@ -175,6 +175,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
                 .SelectMany(d => d.testResultTypes, (d, testResultType) => new { d.testRunType, testResultType })
                 .Where(d => d.testResultType.EnglishResult.Equals("FAIL", StringComparison.OrdinalIgnoreCase))
                 .Select(d => d.testRunType)
+                .Distinct()
                 .Where(testRunType => testRunType.Items != null)
                 .Select(testRunType => new { testRunType, testTypes = testRunType.Items.OfType<TestType>() })
                 .SelectMany(d => d.testTypes, (d, testType) => new { d.testRunType, testType })

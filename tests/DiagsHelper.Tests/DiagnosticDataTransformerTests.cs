@@ -23,6 +23,14 @@ namespace Torritix.DordeTor.Client.DiagsHelper.Tests
             Assert.Equal(1767323045, alert.AlertTimeStamp);
         }
 
+        [Fact]
+        public void GetAlertsGivesOneAlertForARunWithSeveralFailedResults()
+        {
+            string run = DiagXml.TestRun("FAIL</EnglishResult></TestResult><TestResult><EnglishResult>FAIL");
+
+            Assert.Single(Transformer.GetAlerts(DiagXml.Write(DiagXml.Log(run)), DiagXml.Write(DiagXml.SysInfo)));
+        }
+
         [Theory]
         [InlineData("<DiagInfo>{0}</DiagInfo>", true)]
         [InlineData("<DiagInfo>{1}</DiagInfo>", false)]

@@ -113,7 +113,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper.Tests
         [Fact]
         public void GetFinalEnumerationResultKeepsADeviceInTheCategoryWithMostScriptsForIt()
         {
-            SystemInformation systemInformation = Cache(Category("A", Entry("X", "1", "2", "3", "4", "5"), Entry("D", "1")), Category("B", Entry("D", "1", "2", "3")));
+            SystemInformation systemInformation = Cache(Category("A", Entry("X", "1", "2", "3", "4", "5"), Entry("D", "1")), Category("B", new Devices { DeviceID = "Q" }, Entry("D", "1", "2", "3")));
 
             List<EnumerationDiagCategory> result = Helper.GetFinalEnumerationResult(systemInformation);
 

@@ -144,7 +144,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper.HwDiags
             Logger.Debug("Cancel request source is "+cancelMessageRequester.ScanSource.ToString());
             foreach (DomainModel.RequestDetails listnerSourse in listnerSourceList)
             {
-                Logger.Debug("current request source is " + cancelMessageRequester.ScanSource.ToString());
+                Logger.Debug("current request source is " + listnerSourse.ScanSource.ToString());
                 // A listener matches only when both request id and scan source are equal; the same
                 // id from another source does not count.
                 if (listnerSourse.RequestId == cancelMessageRequester.RequestId  && listnerSourse.ScanSource ==  cancelMessageRequester.ScanSource)
