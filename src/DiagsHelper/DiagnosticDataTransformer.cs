@@ -121,7 +121,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
 
         private static void GetePpidInternal(DeviceType devicesTypes, ref Dictionary<int, string> ePpid)
         {
-            foreach (var propertyType in devicesTypes.Property!.Where(property =>
+            foreach (var propertyType in devicesTypes.Property.Where(property =>
                 !string.IsNullOrEmpty(property.name) && property.name.Contains("EPPID", StringComparison.CurrentCultureIgnoreCase)))
             {
                 // If the top-level EPPID property has no value, the value is taken from its nested
@@ -182,7 +182,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
                 .Select(d => new { d.testRunType, d.testType, deviceType = d.testRunType.Items.OfType<DeviceType>().FirstOrDefault() })
                 .Select(d => new { d.testRunType, d.testType, d.deviceType, actionType = d.testRunType.Items.OfType<ActionType>().FirstOrDefault() })
                 .Where(d => d.deviceType != null && d.actionType != null)
-                .Select(d => ToAlert(d.testRunType, d.testType, d.deviceType!, d.actionType!, eppids));
+                .Select(d => ToAlert(d.testRunType, d.testType, d.deviceType, d.actionType, eppids));
         }
 
         private AlertDetails ToAlert(TestRunType diagTestRunType, TestType diagTestType, DeviceType diagDeviceType,
@@ -197,7 +197,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
             string eventId = GetEventID(diagTestRunType);
             // A device with no EPPID entry gets null here, which becomes an empty string on the
             // alert.
-            string? ePpid = ePpids == null ? null : ePpids.Where(x => x.Key == diagDeviceType.index).
+            string ePpid = ePpids == null ? null : ePpids.Where(x => x.Key == diagDeviceType.index).
                             Select(x => x.Value).FirstOrDefault();
             // This may clear trapId and eventId, so it must run after both have been computed.
             string commodity = CheckForDispatchableAlert(diagDeviceType, ref trapId, ref eventId);
@@ -233,7 +233,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
                         // stays empty.
                         if (itemsChoiceType == ItemsChoiceType1.CustomerErrorCode)
                         {
-                            string? error = testRunType.Items?[counter] as string;
+                            string error = testRunType.Items?[counter] as string;
                             if (string.IsNullOrEmpty(error))
                                 break;
 
