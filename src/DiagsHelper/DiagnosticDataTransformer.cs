@@ -102,13 +102,13 @@ namespace Torritix.DordeTor.Client.DiagsHelper
 
             try
             {
-                var devicesTypes = sysResult.SysInfo.OfType<DeviceType>().Where(deviceType => deviceType.Device != null).SelectMany(deviceType => deviceType.Device,
+                var devices = sysResult.SysInfo.OfType<DeviceType>().Where(deviceType => deviceType.Device != null).SelectMany(deviceType => deviceType.Device,
                     (deviceType, device) => new { deviceType, device }).Where(d => d.device.Property != null).Select(d => d.device);
-                foreach (var devicesType in devicesTypes)
+                foreach (var device in devices)
                 {
                     // Devices are keyed by index, and that index is matched against the failing
                     // device's index in ToAlert.
-                    GetePpidInternal(devicesType, ref ePpid);
+                    GetePpidInternal(device, ref ePpid);
                 }
             }
             catch (Exception ex)
@@ -119,9 +119,9 @@ namespace Torritix.DordeTor.Client.DiagsHelper
             return ePpid;
         }
 
-        private static void GetePpidInternal(DeviceType devicesTypes, ref Dictionary<int, string> ePpid)
+        private static void GetePpidInternal(DeviceType device, ref Dictionary<int, string> ePpid)
         {
-            foreach (var propertyType in devicesTypes.Property.Where(property =>
+            foreach (var propertyType in device.Property.Where(property =>
                 !string.IsNullOrEmpty(property.name) && property.name.Contains("EPPID", StringComparison.CurrentCultureIgnoreCase)))
             {
                 // If the top-level EPPID property has no value, the value is taken from its nested
@@ -134,16 +134,16 @@ namespace Torritix.DordeTor.Client.DiagsHelper
                         continue;
                     }
 
-                    foreach (var nestedProerty in propertyType.Property.Where(nestedProerty =>
-                            !string.IsNullOrEmpty(nestedProerty.name) && nestedProerty.name.Contains("EPPID", StringComparison.CurrentCultureIgnoreCase) &&
-                            !string.IsNullOrEmpty(nestedProerty.Value?.FirstOrDefault())))
+                    foreach (var nestedProperty in propertyType.Property.Where(nestedProperty =>
+                            !string.IsNullOrEmpty(nestedProperty.name) && nestedProperty.name.Contains("EPPID", StringComparison.CurrentCultureIgnoreCase) &&
+                            !string.IsNullOrEmpty(nestedProperty.Value?.FirstOrDefault())))
                     {
-                        GetePpidInternal(ref ePpid, devicesTypes, nestedProerty);
+                        GetePpidInternal(ref ePpid, device, nestedProperty);
                     }
                 }
                 else
                 {
-                    GetePpidInternal(ref ePpid, devicesTypes, propertyType);
+                    GetePpidInternal(ref ePpid, device, propertyType);
                 }
             }
         }

@@ -142,12 +142,12 @@ namespace Torritix.DordeTor.Client.DiagsHelper.HwDiags
             // This dereferences the cancel requester, so a null requester throws here rather than
             // returning false.
             Logger.Debug("Cancel request source is "+cancelMessageRequester.ScanSource.ToString());
-            foreach (DomainModel.RequestDetails listnerSourse in listnerSourceList)
+            foreach (DomainModel.RequestDetails listenerSource in listnerSourceList)
             {
-                Logger.Debug("current request source is " + listnerSourse.ScanSource.ToString());
+                Logger.Debug("current request source is " + listenerSource.ScanSource.ToString());
                 // A listener matches only when both request id and scan source are equal; the same
                 // id from another source does not count.
-                if (listnerSourse.RequestId == cancelMessageRequester.RequestId  && listnerSourse.ScanSource ==  cancelMessageRequester.ScanSource)
+                if (listenerSource.RequestId == cancelMessageRequester.RequestId  && listenerSource.ScanSource ==  cancelMessageRequester.ScanSource)
                 {
                     isCancelRequestSourceIsPartofListner = true;
                     break;
