@@ -105,7 +105,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
                     Device result = GetMatchedDevice(enumeratedDevices, dev);
 
                     //For Valid, Enumeration List
-                    if (result != null && !devices.Any(x => x.DeviceID == dev.DeviceID) && !IsValidDiagCategories(categories, category, dev) && !IsDuplicateCategory(category, devices, result))
+                    if (result != null && !devices.Any(x => x.DeviceID == dev.DeviceID) && !IsAnotherCategoryBestForDevice(categories, category, dev) && !IsDuplicateCategory(category, devices, result))
                     {
                         // Identity fields come from the enumerated hardware, but Scripts come from
                         // the catalogue entry, because the enumeration does not carry which tests
@@ -223,7 +223,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
         /// <param name="category">Current category</param>
         /// <param name="devices">Device</param>
         /// <returns></returns>
-        private static bool IsValidDiagCategories(List<DiagCategory> diagCategories, DiagCategory category, Devices devices)
+        private static bool IsAnotherCategoryBestForDevice(List<DiagCategory> diagCategories, DiagCategory category, Devices devices)
         {
             return diagCategories
                 .Where(x => x.Devices != null && x.Devices.Any(d => d.DeviceID != null && d.DeviceID.ToLower().Equals(devices.DeviceID.ToLower()) && d.Scripts != null && d.Scripts.Count > 0))
