@@ -202,7 +202,7 @@ namespace Torritix.DordeTor.Client.DiagsHelper
             // This may clear trapId and eventId, so it must run after both have been computed.
             string commodity = CheckForDispatchableAlert(diagDeviceType, ref trapId, ref eventId);
 
-            var alertDetails = new AlertDetails()
+            return new AlertDetails()
             {
                 TrapId = trapId,
                 EventId = eventId,
@@ -213,7 +213,6 @@ namespace Torritix.DordeTor.Client.DiagsHelper
                 Commodity = commodity,
                 EPpid = string.IsNullOrEmpty(ePpid) ? string.Empty : ePpid
             };
-            return alertDetails;
         }
 
         private static string GetEventID(TestRunType testRunType)

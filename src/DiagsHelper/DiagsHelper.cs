@@ -512,8 +512,6 @@ namespace Torritix.DordeTor.Client.DiagsHelper
             hardwareDiagnosticResults.DeviceId = completedTest.DeviceID;
             hardwareDiagnosticResults.CustomerErrorCode = res.CustomerErrorCode;
 
-            hardwareDiagnosticResults.TestDuration = res.Duration.ToString();
-
             hardwareDiagResultsList.Add(hardwareDiagnosticResults);
         }
 
