@@ -28,10 +28,9 @@ namespace Torritix.DordeTor.Client.DiagsHelper.Tests
         /// <summary>
         /// Writes the text to a new file in a temporary folder and gives its path.
         /// </summary>
-        public static string Write(string text, string directory = null)
+        public static string Write(string text)
         {
-            directory ??= Directory.CreateTempSubdirectory().FullName;
-            string path = Path.Combine(directory, Guid.NewGuid() + ".xml");
+            string path = Path.Combine(Directory.CreateTempSubdirectory().FullName, Guid.NewGuid() + ".xml");
             File.WriteAllText(path, text);
             return path;
         }
